@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ItemContentController : MonoBehaviour
+{
+    [SerializeField]
+    private string haveText = "所持数　：　";
+
+    public Button _btnClose;
+
+    public ItemController _itemController;
+
+    public Text _haveCount;
+
+    public ItemEnum.itemType _type;
+
+    [SerializeField]
+    private ItemUseCheckController _itemUseCheckController;
+
+    public void initialize()
+    {
+        _btnClose.onClick.AddListener(delegate() {
+            _itemUseCheckController.SetUseItemInfo(_type);
+        });
+    }
+
+    public void setItemInfo()
+    {
+        int stock = 0;
+        string str = string.Empty;
+        switch(_type)
+        {
+            case ItemEnum.itemType.ball:
+                str = "ball";
+                break;
+            case ItemEnum.itemType.rare:
+                str  = "rare";
+                break;
+            case ItemEnum.itemType.sleep:
+                str = "sleep";
+                break;
+        }
+        stock = UserInfo.GetInstance().getItemStock(str);
+
+        _haveCount.text = haveText + stock.ToString() + "個";
+    }
+}

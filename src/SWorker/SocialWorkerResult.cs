@@ -1,0 +1,10 @@
+using SWorker;
+
+namespace SWorker{
+	
+	public enum SocialWorkerResult{
+		Success,
+		NotAvailable,
+		Error
+	}
+}
