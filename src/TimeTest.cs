@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 public class TimeTest : MonoBehaviour
 {
-    // 時間取得先
-    private const string TIME_SERVER_URL = "http://ntp-a1.nict.go.jp/cgi-bin/jsont";
+    // 時間取得先（設定で差し替えられる）
+    public string TIME_SERVER_URL = "http://ntp-a1.nict.go.jp/cgi-bin/jsont";
 
     private const string SAVE_KEY = "TIME_MNR";
     private const string KEY_PREV_TERMINATE_TIME = "PrevTerminateDateTime";

@@ -1,0 +1,9 @@
+public class ExternalManager
+{
+    public enum SNSName
+    {
+        twitter,
+        facebook,
+        line,
+    }
+}
