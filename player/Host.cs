@@ -57,9 +57,12 @@ public static class Host
         foreach (Transform child in g.transform) walk(child.gameObject, all);
     }
 
+    /// The object whose path is name or ends with "/" + name; "name#N" takes the Nth of them.
     static T find<T>(string name) where T : Component
     {
-        return active().Where(g => path(g) == name || path(g).EndsWith("/" + name)).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+        int hash = name.LastIndexOf('#'), index = 1;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
+        return active().Where(g => path(g) == name || path(g).EndsWith("/" + name)).Select(g => g.GetComponent<T>()).Where(c => c != null).Skip(index - 1).FirstOrDefault();
     }
 
     /// Carries out one command line; the frames it needs run on the next steps.

@@ -12,6 +12,7 @@ public static class Program
         bool timeTest = args.Length > 0 && args[0] == "timetest";
         if (timeTest && args.Length > 1) Scenes.timeServerUrl = args[1];
         Host.start(timeTest ? "timetest" : "main");
+        Host.step(); // Start runs before the first command
 
         BlockingCollection<string> lines = new BlockingCollection<string>();
         new Thread(() =>

@@ -18,9 +18,9 @@ public class StoryViewController : MonoBehaviour
     private string howtoString = "はじめる";
 
     public void Initialize(){
-        _storySoundToggle.onValueChanged.AddListener(ChangeSound);
         _isPlaySE = MainController.GetInstance().CheckStoryVoice();
         _storySoundToggle.isOn = _isPlaySE;
+        _storySoundToggle.onValueChanged.AddListener(ChangeSound);
 
         int firstStart = PlayerPrefs.GetInt("first",0);
         if(firstStart == 0){

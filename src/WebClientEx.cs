@@ -54,4 +54,20 @@ public class WebClientEx : WebClient
 		aWebRequest.Timeout = mTimeOutSpan;
 		return aWebRequest;
 	}
+
+	/**
+	 * 接続できなかった時は ConnectFailure として返す (.NET は UnknownError で返すため)
+	 */
+	protected override WebResponse GetWebResponse(WebRequest iRequest)
+	{
+		try
+		{
+			return base.GetWebResponse(iRequest);
+		}
+		catch (WebException aWebException) when (aWebException.InnerException is System.Net.Http.HttpRequestException aHttpException
+			&& aHttpException.HttpRequestError == System.Net.Http.HttpRequestError.ConnectionError)
+		{
+			throw new WebException(aWebException.Message, aHttpException, WebExceptionStatus.ConnectFailure, null);
+		}
+	}
 }
