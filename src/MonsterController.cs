@@ -114,7 +114,8 @@ public class MonsterController : MonoBehaviour
         PlayerPrefs.SetInt("Monster" + _MonsterInfo._id, 1);
         _libraryView.refreshThumbnailInfo(_MonsterInfo._id);
 
-        // 詳細を閉じたら次のモンスターを出し、投球に戻る
+        // 詳細を閉じたら次のモンスターを出し、投球に戻る（前回の分は外す）
+        _uiController._detailGetView.mCloseButton.onClick.RemoveAllListeners();
         _uiController.showDetailGetView(true, new UnityAction[] { spawnMonster, _ball.finishThrow });
 
         if (!wasComplete && isComplete())

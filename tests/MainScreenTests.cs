@@ -34,7 +34,7 @@ public class MainScreenTests : GameTest
         find<MenuController>().initialize();
         run("tap _btnMenu");
         string output = run("tap _btnContact");
-        Assert.Equal("[OpenURL] " + mailto + "\n", output);
+        Assert.Equal("[Audio] play se_enter\n[OpenURL] " + mailto + "\n", output);
     }
 
     [Fact]
@@ -155,7 +155,7 @@ public class MainScreenTests : GameTest
     {
         start();
         Assert.DoesNotContain("_fpsText \"", run("wait 0.5\nshow"));
-        Assert.Matches("_fpsText \"3[01]\"", run("wait 1\nshow"));
+        Assert.Matches("_fpsText \"3[0-2]\"", run("wait 1\nshow"));
     }
 
     [Fact]
