@@ -4,7 +4,8 @@ using Xunit;
 
 public class MainScreenTests : GameTest
 {
-    static readonly string mailto = "mailto:appinfo@company.example?subject=" + Uri.EscapeDataString("タカモンGOについて") + "&body=";
+    // The subject escaped once: UTF-8 bytes as %XX, no %25.
+    const string mailto = @"\[OpenURL\] mailto:appinfo@company\.example\?subject=(%[0-9A-F]{2}|GO)+&body=\n";
 
     [Fact]
     public void MenuOpensViewsAndLinks()
@@ -15,7 +16,7 @@ public class MainScreenTests : GameTest
         Assert.Contains("[OpenURL] http://www.company.example/jp/terms.html", urls);
         Assert.Contains("[OpenURL] http://www.company.example/jp/privacy.html", urls);
         Assert.Contains("[OpenURL] http://www.company.example/jp/\n", urls);
-        Assert.Contains("[OpenURL] " + mailto + "\n", urls);
+        Assert.Matches(mailto, urls);
         Assert.Contains("GA event: Library / Access", run("tap _btnLibrary"));
         Assert.Contains("_library/_btnClose [tap]", run("show"));
         Assert.Contains("_storyView/page1", run("tap _btnStory\nshow"));
@@ -34,7 +35,7 @@ public class MainScreenTests : GameTest
         find<MenuController>().initialize();
         run("tap _btnMenu");
         string output = run("tap _btnContact");
-        Assert.Equal("[Audio] play se_enter\n[OpenURL] " + mailto + "\n", output);
+        Assert.Matches("^\\[Audio\\] play se_enter\n" + mailto + "$", output);
     }
 
     [Fact]

@@ -5,6 +5,8 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
+    static string id(int i) { return Resources.Load<IAPItems>("IAPItems").param[i].iap_id; }
+
     static int stock(string id) { return UserInfo.GetInstance().getItemStock(id); }
 
     // Taps the i-th product tile (all tiles share one name, so `tap` reaches only the first).
@@ -60,7 +62,7 @@ public class ShopTests : GameTest
         start();
         run("tap _btnShop");
         string output = buy(1);
-        Assert.Contains("Store stand-in: jp.soltanor.takamongo.full10 not paid", output);
+        Assert.Contains("Store stand-in: " + id(1) + " not paid", output);
         Assert.Contains("PurchaseFailed", output);
         string screen = run("show");
         Assert.Contains("_shopDetail/_itemImage sprite ItemImage/ball", screen);
@@ -82,7 +84,7 @@ public class ShopTests : GameTest
         UnityPurchasing.s_ApproveForTest = true;
         try
         {
-            Assert.Contains("CompletePurchase : jp.soltanor.takamongo.full01", buy(0));
+            Assert.Contains("CompletePurchase : " + id(0), buy(0));
             Assert.Equal(1, stock("ball"));
             for (int i = 1; i < 9; i++) buy(i);
         }
