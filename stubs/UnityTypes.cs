@@ -17,7 +17,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Vector3 localEulerAngles;
 
-        public Transform parent { get { return m_Parent; } set { SetParent(value); } }
+        public Transform parent { get { return m_Parent; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
@@ -92,7 +92,6 @@ namespace UnityEngine
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
@@ -103,7 +102,6 @@ namespace UnityEngine
         static System.Random s_Random = new System.Random();
         public static void InitState(int seed) { s_Random = new System.Random(seed); }
         public static float value { get { return (float)s_Random.NextDouble(); } }
-        public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
         public static float Range(float min, float max) { return min + (max - min) * value; }
     }
 
@@ -163,7 +161,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { set(key, value); }
         public static void SetString(string key, string value) { set(key, value); }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteAll() { values.Clear(); File.WriteAllText(s_Path, "{}"); }
     }
 
     public class ScriptableObject : Object { }
@@ -203,7 +200,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() { if (clip == null) return; isPlaying = true; Console.WriteLine("[Audio] play " + clip.name); }
         public void Stop() { if (isPlaying) Console.WriteLine("[Audio] stop " + clip.name); isPlaying = false; }
