@@ -78,13 +78,10 @@ namespace UnityEngine.Purchasing
         public PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
     }
 
+    // ストアごとの ID は一つのスタンドインでは使わない
     public class IDs
     {
-        private readonly Dictionary<string, string> m_StoreIds = new Dictionary<string, string>();
-        public void Add(string id, params string[] stores)
-        {
-            foreach (string store in stores) m_StoreIds[store] = id;
-        }
+        public void Add(string id, params string[] stores) { }
     }
 
     public class StandardPurchasingModule : IPurchasingModule
