@@ -24,7 +24,7 @@ public class Throw : MonoBehaviour
         mBall.setThrow(this.GetComponent<Throw>());
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if(canTouch == true && UserInfo.GetInstance().checkStockBall() == true)
         {
@@ -126,7 +126,7 @@ public class Throw : MonoBehaviour
 
     void setForce()
     {
-        mouseSpeed = mouseSpeed * Time.deltaTime;
+        mouseSpeed = mouseSpeed * Time.fixedDeltaTime;
         mBall.shotBall(mouseSpeed);
     }
 

@@ -72,7 +72,7 @@ public class TimeTest : MonoBehaviour
 
             Debug.Log("timestring : " + aTimeString);
 
-            double aSecondTime = double.Parse(aTimeString);
+            double aSecondTime = double.Parse(aTimeString, System.Globalization.CultureInfo.InvariantCulture);
             Debug.Log(aResultWordAry[0] + "atime " + aSecondTime);
 
             DateTime  aServerTimeDate = new DateTime(1970, 1, 1).AddSeconds(aSecondTime).AddHours(9);

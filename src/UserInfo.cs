@@ -47,8 +47,8 @@ public class UserInfo : VALVINOR.SingletonMonoBehaviour<UserInfo>
         set
         {
             PlayerPrefs.SetInt("ball_limit_0", value[0]);
-            PlayerPrefs.SetInt("ball_limit_0", value[1]);
-            PlayerPrefs.SetInt("ball_limit_0", value[2]);
+            PlayerPrefs.SetInt("ball_limit_1", value[1]);
+            PlayerPrefs.SetInt("ball_limit_2", value[2]);
         }
     }
 
@@ -86,7 +86,9 @@ public class UserInfo : VALVINOR.SingletonMonoBehaviour<UserInfo>
         get { return m_BallLimits[m_DifficultMode]; }
         private set
         {
-            m_BallLimits[m_DifficultMode] = value;
+            int[] limits = m_BallLimits;
+            limits[m_DifficultMode] = value;
+            m_BallLimits = limits;
         }
     }
 
@@ -203,7 +205,7 @@ public class UserInfo : VALVINOR.SingletonMonoBehaviour<UserInfo>
         {
             long now = System.DateTime.Now.Ticks;
             long span = now - m_LastCheckDate;
-            _countCheckTime = Mathf.Floor(span * 10);
+            _countCheckTime = Mathf.Floor(span / 10000000f);
 
             if (span >= countUpTime)
             {

@@ -97,7 +97,14 @@ public class WebConnect
 			// NameValueCollection POST形式
 			aNameValues.Add("p", aEncryptData);
 			aNameValues.Add("iv", aIv);
-			//暗号化済みデータをPOSTで送信。							
+			//暗号化済みデータを送信。(GET はクエリ文字列で)							
+		}
+		else
+		{
+			foreach( string aKey in iParams.Keys )
+			{
+				aNameValues.Add(aKey, iParams[aKey].ToString());
+			}
 		}
 			
 		// 通信実行
@@ -113,7 +120,11 @@ public class WebConnect
 			else
 			{
 				Debug.Log(iUrl);
-				WWWForm aForm = convertWebConnectParamToWWWFrom(iParams);
+				WWWForm aForm = new WWWForm();
+				foreach( string aKey in aNameValues.AllKeys )
+				{
+					aForm.AddField(aKey, aNameValues[aKey]);
+				}
 
 				aPushedBytes = aWebClientEx.DownloadData(iUrl+"?"+Encoding.UTF8.GetString(aForm.data));
 			}
@@ -126,16 +137,19 @@ public class WebConnect
 			if(aWebException.Status == WebExceptionStatus.Timeout)
 			{
 				Debug.LogWarning("タイムアウト");
+				mIsTimeOut = true;
 				PlayerPrefs.SetInt("Error", 992);	// タイムアウト
 			}
 			else if(aWebException.Status == WebExceptionStatus.ConnectFailure )
 			{
 				Debug.LogWarning("接続失敗");
+				mError = aWebException.Message;
 				PlayerPrefs.SetInt("Error", 991);	// 接続失敗
 			}
 			else
 			{
 				PlayerPrefs.SetInt("Error", 993);
+				mError = aWebException.Message;
 			}
 		}
 		catch (Exception aException)

@@ -89,11 +89,15 @@ public class WebConnectEx : WebConnect
 		}
 		
 		var aParseResult =  MiniJSON.Json.Deserialize(aWwwString) as System.Collections.Generic.IDictionary<string, object>;
+		if( aParseResult == null )
+		{
+			return;
+		}
 
 		mReturnCode = System.Convert.ToInt32(aParseResult[ "returnCode" ]);
 		mResult     = aParseResult["result"] as System.Collections.IDictionary;
 
-		if( iIsCrypt )
+		if( iIsCrypt && mResult != null )
 		{
 			string aIv   = mResult["iv"].ToString();
 			string aData = mResult["data"].ToString();

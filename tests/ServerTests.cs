@@ -85,22 +85,25 @@ public class ServerTests : GameTest
     }
 
     [Fact]
-    public void SyncPostsEncryptedAndGetsPlainAndKeepsReply()
+    public void SyncSendsEncryptedOrPlainByPostAndGetAndKeepsReply()
     {
         using Server s = new Server(200, "ok");
         WebConnect w = new WebConnect();
-        captured(() => w.syncRequest(s.url + "api", prm()));
-        Assert.Equal("POST", s.method);
-        Assert.Null(s.fields["name"]);
-        Assert.Equal(7L, decrypted(s.fields)["id"]);
-        Assert.Equal("たろう", decrypted(s.fields)["name"]);
-        Assert.Equal("ok", w.getResultText());
-        s.reply = "ok2";
-        captured(() => w.syncRequest(s.url + "api", prm(), SendParamType.GET, false));
-        Assert.Equal("GET", s.method);
-        Assert.Equal("7", s.fields["id"]);
-        Assert.Equal("たろう", s.fields["name"]);
-        Assert.Equal("ok2", w.getResultText());
+        foreach (SendParamType type in new[] { SendParamType.POST, SendParamType.GET })
+        {
+            captured(() => w.syncRequest(s.url + "api", prm(), type));
+            Assert.Equal(type.ToString(), s.method);
+            Assert.Null(s.fields["name"]);
+            Assert.Equal(7L, decrypted(s.fields)["id"]);
+            Assert.Equal("たろう", decrypted(s.fields)["name"]);
+            Assert.Equal("ok", w.getResultText());
+            s.reply = "ok2";
+            captured(() => w.syncRequest(s.url + "api", prm(), type, false));
+            Assert.Equal("7", s.fields["id"]);
+            Assert.Equal("たろう", s.fields["name"]);
+            Assert.Equal("ok2", w.getResultText());
+            s.reply = "ok";
+        }
     }
 
     [Fact]
@@ -110,11 +113,14 @@ public class ServerTests : GameTest
         string log = captured(() => w.syncRequest("http://127.0.0.1:" + freePort() + "/", prm()));
         Assert.Contains("status = ConnectFailure", log);
         Assert.Equal(991, PlayerPrefs.GetInt("Error"));
+        Assert.True(w.isDone());
+        Assert.NotNull(w.getError());
         PlayerPrefs.SetInt("Error", 0);
         using Server s = new Server(500, "ng");
         log = captured(() => w.syncRequest(s.url, prm()));
         Assert.Contains("status = ProtocolError", log);
         Assert.Equal(993, PlayerPrefs.GetInt("Error"));
+        Assert.Contains("500", w.getError());
         Assert.Null(w.getResultText());
     }
 
