@@ -9,7 +9,7 @@ public class CompleteDialogController : MonoBehaviour
     public Button _btnClose;
     public Text _levelText;
 
-    public void Inisialize()
+    public void Initialize()
     {
         gameObject.SetActive(false);
         _btnClose.onClick.AddListener(close);

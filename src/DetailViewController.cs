@@ -150,7 +150,7 @@ public class DetailViewController : MonoBehaviour
         MonsterInfo info = new MonsterInfo();
         info.Copy(Origineinfo);
 
-        _monsterImage.sprite = Resources.Load<Sprite>(_monsterSpriteBasePath + info._monsteImageName);
+        _monsterImage.sprite = Resources.Load<Sprite>(_monsterSpriteBasePath + info._monsterImageName);
         _monsterName.text = info._monsterName;
         _monsterDetails.text = info._details;
 

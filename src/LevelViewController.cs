@@ -31,6 +31,6 @@ public class LevelViewController : MonoBehaviour {
 		gameObject.SetActive(true);
 
 		// Throwing stays off while the level picker is open; selectLevel turns it back on.
-		_objcetController.DisenableThrow();
+		_objcetController.DisableThrow();
 	}
 }

@@ -32,12 +32,12 @@ public class LibraryContentController : MonoBehaviour
     {
         _monsterInfo = monsterInfo; //情報の取得
         // Path is _thunbnailPath plus the image name, e.g. "Image/" + "05" loads "Image/05".
-        Sprite thunbnail = Resources.Load<Sprite>(_thunbnailPath + _monsterInfo._monsteImageName);
+        Sprite thumbnail = Resources.Load<Sprite>(_thunbnailPath + _monsterInfo._monsterImageName);
 
         //サムネイル画像が設定できない場合はデフォルト画像を設定
-        if (thunbnail != null)
+        if (thumbnail != null)
         {
-            _itemImage.sprite = thunbnail;
+            _itemImage.sprite = thumbnail;
         }
         else
         {

@@ -12,14 +12,14 @@ public class MonsterInfo
         _monsterName = name;
         _rare = rare;
         _details = details;
-        _monsteImageName = imageName;
+        _monsterImageName = imageName;
         _id = id;
     }
 
     public string _monsterName { get; private set; }
     public int _rare { get; private set; }
     public string _details { get; private set; }
-    public string _monsteImageName { get; private set; }
+    public string _monsterImageName { get; private set; }
     public int _id { get; private set; }
 
     public void Copy( MonsterInfo monsterInfo )
@@ -27,7 +27,7 @@ public class MonsterInfo
         _monsterName = monsterInfo._monsterName;
         _rare = monsterInfo._rare;
         _details = monsterInfo._details;
-        _monsteImageName = monsterInfo._monsteImageName;
+        _monsterImageName = monsterInfo._monsterImageName;
         _id = monsterInfo._id;
     }
 }

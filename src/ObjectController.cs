@@ -13,7 +13,7 @@ public class ObjectController : MonoBehaviour
 		_throw.setCanTouch(true);
 	}
 
-	public void DisenableThrow()
+	public void DisableThrow()
 	{
 		_throw.setCanTouch(false);
 	}

@@ -140,7 +140,7 @@ public class Throw : MonoBehaviour
         canTouch = iCanTouch;
     }
 
-    private void speedLimiteSet()
+    private void speedLimitSet()
     { 
         var y = mouseSpeed.y;
         if( mouseSpeed.y > 5 )

@@ -15,7 +15,7 @@ public class TimeTest : MonoBehaviour
     private DateTime mRealStartTimeDate;
 
     // 起動時から 時と現在時と 時間のズレ
-    private double mDiffrenceServerFromeNowDateTime;
+    private double mDifferenceServerFromNowDateTime;
 
     // 最終更新日時取得完了済みか。
     private bool mFinishLastUpdateDateTime;
@@ -57,8 +57,8 @@ public class TimeTest : MonoBehaviour
 
         string[] aResultLines = aResult.text.Split('\n');
 
-        foreach(string aResultLie in aResultLines) {
-            string[] aResultWordAry = aResultLie.Split(':');
+        foreach(string aResultLine in aResultLines) {
+            string[] aResultWordAry = aResultLine.Split(':');
             if(aResultWordAry.Length != 2){
                 continue;
             }
@@ -81,12 +81,12 @@ public class TimeTest : MonoBehaviour
             mRealStartTimeDate = aServerTimeDate.AddSeconds(-Time.realtimeSinceStartup);
             
             // Unity起動時のサーバーの時刻を記録
-            mDiffrenceServerFromeNowDateTime = (aServerTimeDate - System.DateTime.Now).TotalSeconds;
+            mDifferenceServerFromNowDateTime = (aServerTimeDate - System.DateTime.Now).TotalSeconds;
 
             // マイナスだったらプラスに。
-            if (mDiffrenceServerFromeNowDateTime < 0)
+            if (mDifferenceServerFromNowDateTime < 0)
             {
-                mDiffrenceServerFromeNowDateTime *= (-1);
+                mDifferenceServerFromNowDateTime *= (-1);
             }
 
             // アップデート時間を指定していなかったら。

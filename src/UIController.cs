@@ -92,7 +92,7 @@ public class UIController : MonoBehaviour
 		_howToView.initialize();
 		_storyView.Initialize();
 		_settingView.Initialize();
-		_completeDialog.Inisialize();
+		_completeDialog.Initialize();
 
 		// Both prompts start hidden; they appear only through showNotEnoughBall and
 		// showRewardDialog.

@@ -11,7 +11,7 @@ public class ViewController : MonoBehaviour
 	public virtual void open ()
 	{
 		this.gameObject.SetActive (true);
-		_objectController.DisenableThrow ();
+		_objectController.DisableThrow ();
 	}
 
 	public virtual void close ()

@@ -191,7 +191,7 @@ public class WebConnect
 		}
 		else 
 		{
-			aWwwForm = convertWebConnectParamToWWWFrom(iParams);
+			aWwwForm = convertWebConnectParamToWWWForm(iParams);
 		}
 
 		return iMonoBehavior.StartCoroutine(asyncConnection(iMonoBehavior, iUrl, aWwwForm, iTime, iSendParamType, iIsCrypt ));
@@ -221,7 +221,7 @@ public class WebConnect
 	}
 
 	// WWWFormにパラメータを格納する
-	private WWWForm convertWebConnectParamToWWWFrom(WebConnectParams iWebConnectParams)
+	private WWWForm convertWebConnectParamToWWWForm(WebConnectParams iWebConnectParams)
 	{
 		WWWForm aWwwForm = new WWWForm ();
 		foreach( string aKey in iWebConnectParams.Keys ) 

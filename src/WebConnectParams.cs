@@ -7,7 +7,7 @@ public class WebConnectParams : System.Collections.Generic.Dictionary<string, ob
 	}
 
 	//setParam
-	public void fouceAdd ( string iKey , object iObject )
+	public void forceAdd ( string iKey , object iObject )
 	{
 		if ( this.ContainsKey ( iKey ) )
 		{

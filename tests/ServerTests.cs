@@ -63,8 +63,8 @@ public class ServerTests : GameTest
     static WebConnectParams prm()
     {
         WebConnectParams p = new WebConnectParams();
-        p.fouceAdd("id", 7);
-        p.fouceAdd("name", "たろう");
+        p.forceAdd("id", 7);
+        p.forceAdd("name", "たろう");
         return p;
     }
 
@@ -206,8 +206,8 @@ public class ServerTests : GameTest
     public void ParamsReplaceKeepFirstAndJoin()
     {
         WebConnectParams p = new WebConnectParams();
-        p.fouceAdd("a", 1);
-        p.fouceAdd("a", 2);
+        p.forceAdd("a", 1);
+        p.forceAdd("a", 2);
         p.tryAdd("a", 3);
         p.tryAdd("b", "x");
         Assert.Equal("a:2,b:x,", p.joinString());
