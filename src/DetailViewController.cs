@@ -70,15 +70,15 @@ public class DetailViewController : MonoBehaviour
         mRectTransform = GetComponent<RectTransform>();
 
         _btnTwitter.onClick.AddListener(delegate {
-            _snsController.post(0);
+            _snsController.post(ExternalManager.SNSName.twitter);
         });
         
         _btnFacebook.onClick.AddListener(delegate {
-            _snsController.post(1);
+            _snsController.post(ExternalManager.SNSName.facebook);
         });
         
         _btnLine.onClick.AddListener(delegate {
-            _snsController.post(2);
+            _snsController.post(ExternalManager.SNSName.line);
         });
 
         // _stars must have at least as many slots as _StarPanel has children, or this throws

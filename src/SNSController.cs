@@ -8,12 +8,6 @@ public class SNSController : MonoBehaviour
 {
     private string _message = "モンスターをつかまえたよ！";
 
-    // 0 = twitter, 1 = facebook, 2 = line
-    public void post(int sns)
-    {
-        post((ExternalManager.SNSName)sns);
-    }
-
     public void post(ExternalManager.SNSName sns)
     {
         switch (sns)

@@ -111,7 +111,7 @@ public class UserInfo : VALVINOR.SingletonMonoBehaviour<UserInfo>
         countTime = time;
         // 10,000,000 ticks per second, so the default 300 s is 3,000,000,000 ticks; countTime is a
         // long, so this does not overflow.
-        countUpTime = countTime * 10000000;
+        countUpTime = countTime * System.TimeSpan.TicksPerSecond;
         PlayerPrefs.SetInt("countTime", time);
     }
 
@@ -205,7 +205,7 @@ public class UserInfo : VALVINOR.SingletonMonoBehaviour<UserInfo>
         {
             long now = System.DateTime.Now.Ticks;
             long span = now - m_LastCheckDate;
-            _countCheckTime = Mathf.Floor(span / 10000000f);
+            _countCheckTime = Mathf.Floor((float)span / System.TimeSpan.TicksPerSecond);
 
             if (span >= countUpTime)
             {
@@ -250,7 +250,7 @@ public class UserInfo : VALVINOR.SingletonMonoBehaviour<UserInfo>
     {
         this.setParams();
 
-        countUpTime = countTime * 10000000;
+        countUpTime = countTime * System.TimeSpan.TicksPerSecond;
 
         _prev = m_LastCheckDate;
 
