@@ -25,24 +25,21 @@ public class DebugViewController : MonoBehaviour {
 		});
 		// Listeners are attached first so that loading the saved values also pushes them into
 		// UserInfo, whenever a saved value differs from the slider's current value.
-		_recoveryTime.value = (float)PlayerPrefs.GetInt ("countTime",60);
-		_recoveryCount.value = (float)PlayerPrefs.GetInt ("upCount",1);
-		_useCount.value = (float)PlayerPrefs.GetInt ("useCount",1);
+		_recoveryTime.value = PlayerPrefs.GetInt ("countTime",60);
+		_recoveryCount.value = PlayerPrefs.GetInt ("upCount",1);
+		_useCount.value = PlayerPrefs.GetInt ("useCount",1);
 		// The panel starts hidden once it is set up.
 		this.Close ();
 	}
 	public void changeRecoveryCount(){
 		// The cast drops any fraction, so 2.7 becomes 2.
-		int tmpUpCount = (int)_recoveryCount.value;
-		VALVINOR.SingletonMonoBehaviour<UserInfo>.GetInstance ().setUpCount (tmpUpCount);
+		VALVINOR.SingletonMonoBehaviour<UserInfo>.GetInstance ().setUpCount ((int)_recoveryCount.value);
 	}
 	public void changeRecoveryTime(){
-		int tmpTime = (int)_recoveryTime.value;
-		VALVINOR.SingletonMonoBehaviour<UserInfo>.GetInstance ().setcountTime (tmpTime);
+		VALVINOR.SingletonMonoBehaviour<UserInfo>.GetInstance ().setcountTime ((int)_recoveryTime.value);
 	}
 	public void changeUseCount(){
-		int tmpCount = (int)_useCount.value;
-		VALVINOR.SingletonMonoBehaviour<UserInfo>.GetInstance ().setUseCount (tmpCount);
+		VALVINOR.SingletonMonoBehaviour<UserInfo>.GetInstance ().setUseCount ((int)_useCount.value);
 	}
 	public void Close(){
 		this.gameObject.SetActive(false);

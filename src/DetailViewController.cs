@@ -146,9 +146,8 @@ public class DetailViewController : MonoBehaviour
             star.SetActive(false);
         }
 
-        MonsterInfo Origineinfo = _monsterController._MonsterInfo;
         MonsterInfo info = new MonsterInfo();
-        info.Copy(Origineinfo);
+        info.Copy(_monsterController._MonsterInfo);
 
         _monsterImage.sprite = Resources.Load<Sprite>(_monsterSpriteBasePath + info._monsterImageName);
         _monsterName.text = info._monsterName;

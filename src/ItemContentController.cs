@@ -26,21 +26,20 @@ public class ItemContentController : MonoBehaviour
 
     public void setItemInfo()
     {
-        int stock = 0;
-        string str = string.Empty;
+        string itemId = string.Empty;
         switch(_type)
         {
             case ItemEnum.itemType.ball:
-                str = "ball";
+                itemId = "ball";
                 break;
             case ItemEnum.itemType.rare:
-                str  = "rare";
+                itemId = "rare";
                 break;
             case ItemEnum.itemType.sleep:
-                str = "sleep";
+                itemId = "sleep";
                 break;
         }
-        stock = UserInfo.GetInstance().getItemStock(str);
+        int stock = UserInfo.GetInstance().getItemStock(itemId);
 
         _haveCount.text = haveText + stock.ToString() + "個";
     }

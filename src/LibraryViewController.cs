@@ -61,7 +61,6 @@ public class LibraryViewController : MonoBehaviour
             var item = GameObject.Instantiate(m_ContentResource);
             item.transform.SetParent(_listView, false);
             var content = item.GetComponent<LibraryContentController>();
-            int aquiredCount = PlayerPrefs.GetInt("Monster" + takamon.id, 0);
             MonsterInfo monsterInfo = new MonsterInfo(takamon.name,takamon.rarity,takamon.detail,takamon.image.ToString(),takamon.id);
             content.SetThumbnail(monsterInfo);
 

@@ -40,8 +40,7 @@ public class ShopContentController : MonoBehaviour
     //コンテンツのサムネイル設定
     public void SetContentThumbnail(ItemInfo iItemInfo)
     {
-        Sprite couponImage = Resources.Load<Sprite>(itemImageBasePath + iItemInfo._itemImageName);
-        _productImage.sprite = couponImage;
+        _productImage.sprite = Resources.Load<Sprite>(itemImageBasePath + iItemInfo._itemImageName);
         _itemName.text = iItemInfo._itemName;
 
         // Price gets a yen suffix, e.g. "120" shows "120円".

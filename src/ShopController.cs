@@ -130,7 +130,7 @@ public class ShopController : ViewController {
             ItemInfo itemInfo = new ItemInfo(image_name, item_name, description, price);
 
             //ゲームオブジェクトの個数を指定した数分作成
-            GameObject content = Instantiate(m_ContentResource) as GameObject;
+            GameObject content = Instantiate(m_ContentResource);
             items.Add(content);
             content.transform.SetParent(_listView.transform, false);  //リストビュー直下に作成したContentを配置
             ShopContentController contentController = content.GetComponent<ShopContentController>();

@@ -42,7 +42,7 @@ public class TimeTest : MonoBehaviour
     {
         WwwConnection aWwwConnection = new WwwConnection();
 
-        yield return (aWwwConnection).request(SendParamType.GET ,TIME_SERVER_URL, null, this);
+        yield return aWwwConnection.request(SendParamType.GET ,TIME_SERVER_URL, null, this);
 
         if (aWwwConnection.isTimeOut())
         {

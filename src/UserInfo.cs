@@ -305,8 +305,7 @@ public class UserInfo : VALVINOR.SingletonMonoBehaviour<UserInfo>
 
     public void addRewardBall()
     {
-        int num = m_BallStock;
         // Adds one ball, capped at the limit; unlike useBall, it does not refresh the ball bar.
-        m_BallStock = Mathf.Clamp(num + 1, 0, m_BallLimit);
+        m_BallStock = Mathf.Clamp(m_BallStock + 1, 0, m_BallLimit);
     }
 }
